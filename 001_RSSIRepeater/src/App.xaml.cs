@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace RSSI_Repeater
+{
+    public partial class App : Application
+    {
+    }
+}

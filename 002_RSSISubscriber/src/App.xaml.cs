@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace RSSI_Subscriber
+{
+    public partial class App : Application
+    {
+    }
+}
