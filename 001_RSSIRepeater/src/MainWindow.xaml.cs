@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
@@ -30,7 +31,7 @@ namespace RSSI_Repeater
         private static String _fileName = "";
         private string _callStatus = "";
         private ObservableCollection<Channel> _channelList = new ObservableCollection<Channel>();
-        private Dictionary<int, string> _requestIDMap = new Dictionary<int, string>();
+        private ConcurrentDictionary<int, string> _requestIDMap = new ConcurrentDictionary<int, string>();
         private Dictionary<uint, ChannelInfo> _callSlot = new Dictionary<uint, ChannelInfo>();
         private Dictionary<uint, int> _channelIdSlot = new Dictionary<uint, int>();
         private ObservableCollection<HistoryData> _historySource = new ObservableCollection<HistoryData>();
@@ -38,6 +39,7 @@ namespace RSSI_Repeater
         private SolidColorBrush _stopColorBrush = new SolidColorBrush(Color.FromArgb(0xFF, 0xC1, 0x6F, 0x6F));
 
         private bool _isWriteHeader = false;
+        private bool _isSaveError = false;
         private int _index = 0;
         private int _callId = 0;
 
@@ -127,8 +129,8 @@ namespace RSSI_Repeater
                     int requestID2 = _adk.GetService(ServiceType.ADK_SERVICE_TYPE_RCP).SendCommand(rlr, OptionCode.ADK_CMD_RCP_GET_STATUS_HOST, _channelList[1].channelID);
 
                     // If the service hands back an ID that is already mapped, the method returns
-                    // before adding either ID. Without this, Add would throw on the duplicate key.
-                    // The map is never pruned, so it grows by two entries per poll.
+                    // before adding either ID. The map is never pruned, so it grows by two entries
+                    // per poll.
                     if (_requestIDMap.ContainsKey(requestID1))
                     {
                         return;
@@ -139,8 +141,8 @@ namespace RSSI_Repeater
                     }
                     // The value is the slot number as text ("1" or "2"). Replies use it to pick
                     // the Slot 1 or Slot 2 widgets, and any value other than "1" drives Slot 2.
-                    _requestIDMap.Add(requestID1, _channelList[0].slotID.ToString());
-                    _requestIDMap.Add(requestID2, _channelList[1].slotID.ToString());
+                    _requestIDMap.TryAdd(requestID1, _channelList[0].slotID.ToString());
+                    _requestIDMap.TryAdd(requestID2, _channelList[1].slotID.ToString());
                 }
                 else
                 {
@@ -169,7 +171,7 @@ namespace RSSI_Repeater
                 }
                 // On delete, the channel is removed from all three collections and the whole
                 // display is reset. The timer is also stopped, but the Start/Stop button text and
-                // _isUpdateData are left as they were.
+                // _isUpdateData are left as they were, so polling goes on when a channel connects.
                 if (report._isDelete)
                 {
                     for (int i=0; i< _channelList.Count;i++)
@@ -221,6 +223,10 @@ namespace RSSI_Repeater
                         TblockIP.Text = numberToIp(UInt32.Parse(channel.ip.ToString()));
                         // Sets the heartbeat interval for this channel to 0 once it connects.
                         _adk.SetHeardBeatInterval(channel.channelID, 0);
+                        if (_isUpdateData)
+                        {
+                            UserSettingTimer.Start();
+                        }
                     }));
                 }
             }
@@ -268,7 +274,7 @@ namespace RSSI_Repeater
                         {
                             return;
                         }
-                        _callStatus = CallStatusType(broadcase._status.ToString());
+                        _callStatus = CallStatusType(broadcase._status.ToString().Replace("ADK_RCP_BROADCAST_STATUS_", ""));
                         // Call status is updated before this check, but a broadcast with sender ID
                         // 0 goes no further. It neither changes the calling flag nor triggers a
                         // poll.
@@ -289,7 +295,7 @@ namespace RSSI_Repeater
                             callChannel.isCalling = true;
                             callChannel.deviceID = (uint)_callId;
                             // Runs the poll on the ADK event thread, so it can overlap a
-                            // timer-thread poll that uses the same _requestIDMap.
+                            // timer-thread poll; _requestIDMap is concurrent for that.
                             TimerUserSetting_Elapsed(null, null);
                         }
                         if (broadcase._status == BroadcaseRepeaterStateReport.Status.ADK_RCP_BROADCAST_STATUS_CALLON)
@@ -312,8 +318,8 @@ namespace RSSI_Repeater
         }
 
         /// <summary>
-        /// Maps the ADK status enum name to display text. Any name not listed here shows as an
-        /// empty status.
+        /// Maps the ADK status enum name, less its ADK_RCP_BROADCAST_STATUS_ prefix, to display
+        /// text. Any name not listed here shows as an empty status.
         /// </summary>
         private string CallStatusType(string status)
         {
@@ -444,7 +450,7 @@ namespace RSSI_Repeater
                         TBlockValue2.Text = "" + hisData.dBmValue;
                     }
                     //保存.csv历史记录文件
-                    SaveHistoryData(hisData.Index + "," + _callId + "," + hisData.DateTime + "," + hisData.Level + "," + hisData.dBmValue + "," + hisData.Slot + "," + hisData.CallStatus);
+                    SaveHistoryData(hisData.Index + "," + hisData.SenderID + "," + hisData.DateTime + "," + hisData.Level + "," + hisData.dBmValue + "," + hisData.Slot + "," + hisData.CallStatus);
                     FillRSSILevel(hisData.Level, _requestIDMap[requestId]);                     
                 }));
             }
@@ -547,12 +553,10 @@ namespace RSSI_Repeater
         {
             try
             {
-                // Everything before the first '.' of the configured path is used as the file-name
-                // prefix. A dot in a directory name would cut the path off at that point.
+                // The configured path without its extension is used as the file-name prefix.
                 if (FileName != "")
                 {
-                    string[] strTemp = FileName.Split('.');
-                    _fileName = strTemp[0] + " ";
+                    _fileName = Path.ChangeExtension(FileName, null) + " ";
                 }else{
                     // With no path configured, the files go to a "Data" folder under the
                     // application base directory.
@@ -574,6 +578,7 @@ namespace RSSI_Repeater
             try
             {
                 CheckFileName();
+                _isWriteHeader = File.Exists(FileDateName);
                 if (!File.Exists(FileDateName))
                 {
                     String DirectoryPath = "";
@@ -595,9 +600,8 @@ namespace RSSI_Repeater
                 // Opens the file to append with Encoding.Default, the system ANSI code page.
                 using (StreamWriter sw = new StreamWriter(FileDateName, true, Encoding.Default))
                 {
-                    // The header is written only once per run. A file created on a later day gets
-                    // no header, and a file reopened after a restart gets the header a second
-                    // time.
+                    // The header is written only into a file that this call created, so each
+                    // day's file gets it once, also after a restart.
                     if (!_isWriteHeader)
                     {
                         _isWriteHeader = true;
@@ -606,9 +610,16 @@ namespace RSSI_Repeater
                     sw.WriteLine(message);
                     sw.Close();
                 }
+                _isSaveError = false;
             }
             catch (Exception ea)
             {
+                // Told once until a reading is saved again, not for every reading.
+                if (!_isSaveError)
+                {
+                    _isSaveError = true;
+                    MessageBox.Show("Save history data error!\n" + ea.Message, "Error");
+                }
             }
         }
 

@@ -70,6 +70,7 @@ namespace RSSI_Repeater
                 }
                 catch (Exception)
                 {
+                    MessageBox.Show("Save configuration error!", "Error");
                 }
             }
         }
