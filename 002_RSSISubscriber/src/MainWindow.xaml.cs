@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -47,12 +49,13 @@ namespace RSSI_Subscriber
 		private string _callStatus="";
 		private string _temp="";
 		private ObservableCollection<Channel> _channelList = new ObservableCollection<Channel>();
-		private Dictionary<int,string> _requestIDMap=new Dictionary<int, string>(); 
+		private ConcurrentDictionary<int,string> _requestIDMap=new ConcurrentDictionary<int, string>(); 
 		private ObservableCollection<HistoryData> _historySource = new ObservableCollection<HistoryData>();
 		private SolidColorBrush _startColorBrush=new SolidColorBrush(Color.FromArgb(255, 165, 192, 238));
 		private SolidColorBrush _stopColorBrush=new SolidColorBrush(Color.FromArgb(255, 193, 111, 111));
 		private string _senderId="";
 		private bool _isWriteHeader=false;
+		private bool _isSaveError=false;
 		SettingWindow _settingWindow = null;
 		private static string _fileName = "";
 
@@ -177,7 +180,7 @@ namespace RSSI_Subscriber
                         Console.WriteLine(DateTime.Now+"    查询RSSI requestID:   "+requestId);
                     }
                     // A request id already in the map means the answer is still being waited on,
-                    // so the id is not added again. Dictionary.Add would throw on a duplicate key.
+                    // so the id is not added again.
                     if (_requestIDMap.ContainsKey(requestId))
                     {
                         return;
@@ -185,7 +188,7 @@ namespace RSSI_Subscriber
                     // Only answers whose request id is in this map are turned into readings; see
                     // RCPChannelStatusHandle. Entries are never removed, so the map grows by one
                     // per poll.
-                    _requestIDMap.Add(requestId, "DB_VALUE");
+                    _requestIDMap.TryAdd(requestId, "DB_VALUE");
                 }
                 else
                 {
@@ -484,7 +487,7 @@ namespace RSSI_Subscriber
 						// Fields are joined with bare commas and nothing is quoted. A comma inside
 						// any value, such as a GPS string or the locale-formatted date, shifts the
 						// columns after it.
-						SaveHistoryData(hisData.Index + "," + _senderId + "," + hisData.DateTime + "," + hisData.Level + "," + hisData.dBmValue + "," + hisData.Latitude + "," + hisData.Longtitute + "," + hisData.CallStatus + "," + hisData.GPSTime + "," + hisData.GPSSpeed + "," + hisData.GPSDirection);
+						SaveHistoryData(hisData.Index + "," + hisData.SenderId + "," + hisData.DateTime + "," + hisData.Level + "," + hisData.dBmValue + "," + hisData.Latitude + "," + hisData.Longtitute + "," + hisData.CallStatus + "," + hisData.GPSTime + "," + hisData.GPSSpeed + "," + hisData.GPSDirection);
 						FillRSSILevel(hisData.Level);
 						
 
@@ -585,12 +588,13 @@ namespace RSSI_Subscriber
                 // The input is in NMEA form: degrees followed by two minute digits, then decimal
                 // minutes. For example, "3114.5678" gives 31 + 14.5678/60 = 31.242797. There is no
                 // hemisphere sign, so every result is positive. Any input without a '.' or shorter
-                // than 3 digits throws and returns "".
+                // than 3 digits throws and returns "". Numbers are read and written with a '.'
+                // whatever the system's culture.
                 temp = latlng.Split('.');
                 latStr = temp[0].Substring(0, temp[0].Length - 2);
                 latStr2 = temp[0].Substring(temp[0].Length - 2, 2)+"."+temp[1];
-                result = double.Parse(latStr) + Math.Round(double.Parse(latStr2) / 60, 6);
-                return result.ToString();
+                result = double.Parse(latStr, CultureInfo.InvariantCulture) + Math.Round(double.Parse(latStr2, CultureInfo.InvariantCulture) / 60, 6);
+                return result.ToString(CultureInfo.InvariantCulture);
             }
             catch (Exception)
             {
@@ -662,10 +666,9 @@ namespace RSSI_Subscriber
             {
                 if (FileName != "")
                 {
-                    // Everything from the first '.' onward is dropped, including any dot in a
-                    // folder name. A space is added so the date in CheckFileName follows it.
-                    string[] temp = FileName.Split('.');
-                    _fileName = temp[0] + " ";
+                    // The extension is dropped. A space is added so the date in CheckFileName
+                    // follows it.
+                    _fileName = Path.ChangeExtension(FileName, null) + " ";
                 }
                 else
                 {
@@ -686,6 +689,7 @@ namespace RSSI_Subscriber
 			try
 			{
 				CheckFileName();
+				_isWriteHeader = File.Exists(FileDateName);
 				if (!File.Exists(FileDateName))
 				{
 					string fileName = "";
@@ -705,9 +709,8 @@ namespace RSSI_Subscriber
 				}
 				using (var sw = new StreamWriter(FileDateName, true, Encoding.Default))
 				{
-					// The header is written once per run, not once per file. After the date
-					// changes, the new day's file gets no header. On a restart, an existing file
-					// gets a second header.
+					// The header is written only into a file that this call created, so each
+					// day's file gets it once, also after a restart.
 					if (!_isWriteHeader)
 					{
 						_isWriteHeader = true;
@@ -716,11 +719,17 @@ namespace RSSI_Subscriber
 					sw.WriteLine(message);
 					sw.Close();
 				}
+				_isSaveError = false;
 			}
 
-			catch (Exception )
+			catch (Exception ex)
 			{
-				
+				// Told once until a reading is saved again, not for every reading.
+				if (!_isSaveError)
+				{
+					_isSaveError = true;
+					MessageBox.Show("Save history data error!\n" + ex.Message, "Error");
+				}
 			}
 		}
 

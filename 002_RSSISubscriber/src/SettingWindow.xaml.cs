@@ -74,6 +74,7 @@ namespace RSSI_Subscriber
                 }
                 catch (Exception ex)
                 {
+                    MessageBox.Show("Save configuration error!", "Error");
                 }
             }
         }
