@@ -25,7 +25,6 @@ namespace RSSI_Repeater
             public byte slotID { get; set; }
             public ChannelType channelType { get; set; }
         }
-        private string _temp = "";
         private static string CALL_END = "Call End";
         private ADKFramework _adk = new ADKFramework();
         private static String _fileName = "";
@@ -220,7 +219,7 @@ namespace RSSI_Repeater
                     {
                         TBlockConnection.Text = "Repeater:  " + channel.deviceID + "  is connected!";
                         TblockID.Text = channel.deviceID.ToString();
-                        TblockIP.Text = numberToIp(UInt32.Parse(channel.ip.ToString()));
+                        TblockIP.Text = numberToIp(channel.ip);
                         // Sets the heartbeat interval for this channel to 0 once it connects.
                         _adk.SetHeardBeatInterval(channel.channelID, 0);
                         if (_isUpdateData)
@@ -331,7 +330,7 @@ namespace RSSI_Repeater
                 case "CHANNEL_HANG_TIME":
                      return "Call Hang";
                 case "SLEEP":
-                    return "Call End";
+                    return CALL_END;
                 default:
                     return "";
             }
@@ -394,11 +393,8 @@ namespace RSSI_Repeater
 
                 // "Call End" is recorded once and then cleared, so the following readings show an
                 // empty status until the next broadcast.
-                _temp = _callStatus;
-
-                if(_temp == CALL_END)
+                if(_callStatus == CALL_END)
                 {
-                    _temp = "";
                     _callStatus = "";
                 }
 
@@ -644,7 +640,6 @@ namespace RSSI_Repeater
             {
                 // A new settings window is built for each click and shown modally, with both
                 // fields preloaded from the current config.
-                _settingWindow = null;
                 _settingWindow = new SettingWindow();
                 _settingWindow.TextPath.Text = CommonTools.GetConfigValue("HistoryData_Path");
                 SettingWindow.TempInterval = CommonTools.GetConfigValue("RSSI_Interval");
@@ -685,8 +680,8 @@ namespace RSSI_Repeater
                 _isUpdateData = true;
                 BtnStartTimer.Content = "Stop";
                 BtnStartTimer.Background = _stopColorBrush;
-                // The timer is created in ADK_Initialized. If that failed before line 101,
-                // UserSettingTimer is null here.
+                // The timer is created in ADK_Initialized. If that failed before the timer was
+                // made, UserSettingTimer is null here.
                 UserSettingTimer.Enabled = true;
                 UserSettingTimer.Start();
             }else{

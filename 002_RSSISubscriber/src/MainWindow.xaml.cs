@@ -47,7 +47,6 @@ namespace RSSI_Subscriber
 
 		private int _index = 0;
 		private string _callStatus="";
-		private string _temp="";
 		private ObservableCollection<Channel> _channelList = new ObservableCollection<Channel>();
 		private ConcurrentDictionary<int,string> _requestIDMap=new ConcurrentDictionary<int, string>(); 
 		private ObservableCollection<HistoryData> _historySource = new ObservableCollection<HistoryData>();
@@ -301,7 +300,7 @@ namespace RSSI_Subscriber
 					ChannelStateCheckAnswer csa = eventData._eventData as ChannelStateCheckAnswer;
 					if (null != csa)
 					{
-						RCPChannelStatusHandle(csa, (int)eventData._requestID);
+						RCPChannelStatusHandle(csa, eventData._requestID);
 					}
 					break;
 				   case OptionCode.RCP_BR_TX_STATUS_UPDATE:
@@ -430,10 +429,8 @@ namespace RSSI_Subscriber
 
 				// A "Call End" status is written into this one reading and then cleared. The next
 				// rows stay blank until another call event sets a status.
-				_temp = _callStatus;
-				if (_temp == MainWindow.CALL_END)
+				if (_callStatus == CALL_END)
 				{
-					_temp = "";
 					_callStatus = "";
 				}
 
@@ -746,7 +743,6 @@ namespace RSSI_Subscriber
 			{
 				// A new settings window is built each time and shown modally, so this click blocks
 				// until it is closed.
-				_settingWindow = null;
 				_settingWindow = new SettingWindow();
 				_settingWindow.TextPath.Text = CommonTools.GetConfigValue("HistoryData_Path");
 				_settingWindow.comBoxGpsInterval.Text = CommonTools.GetConfigValue("GPS_Interval");
