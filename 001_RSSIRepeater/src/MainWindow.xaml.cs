@@ -430,7 +430,7 @@ namespace RSSI_Repeater
                         _historySource.RemoveAt(0);
                     }
                     _historySource.Add(hisData);
-                    DataGridScollToEnd();
+                    DataGridScrollToEnd();
                     String dateTimeString = DateTime.Now.ToString("yyyyMMddHHmmss");
                     TBlockYear.Text = dateTimeString.Substring(0, 4);
                     TBlockMonth.Text = dateTimeString.Substring(4, 2);
@@ -534,7 +534,7 @@ namespace RSSI_Repeater
         /// <summary>
         /// 将列表滚动到显示底部
         /// </summary>
-        private void DataGridScollToEnd()
+        private void DataGridScrollToEnd()
         {
             // Selects the last row and scrolls it into view. On an empty list it does nothing,
             // which avoids an index of -1.
@@ -579,10 +579,10 @@ namespace RSSI_Repeater
                 {
                     String DirectoryPath = "";
                     // Rebuilds the folder path by joining every '\' segment except the last.
-                    String[] CollectionName = FileDateName.Split('\\');
-                    for (int i = 0; i < (CollectionName.Length - 1); i++)
+                    String[] segments = FileDateName.Split('\\');
+                    for (int i = 0; i < (segments.Length - 1); i++)
                     {
-                        DirectoryPath += CollectionName[i] + "\\";
+                        DirectoryPath += segments[i] + "\\";
                     }
                     if (!Directory.Exists(DirectoryPath))
                     {

@@ -51,7 +51,7 @@ namespace RSSI_Repeater
 
         private void BtnSaveSetting_Click(object sender, RoutedEventArgs e)
         {
-            if (TextTime_TextChanged())
+            if (TryParseInterval())
             {
                 try
                 {
@@ -81,10 +81,10 @@ namespace RSSI_Repeater
         }
 
         /// <summary>
-        /// Not an event handler. It parses TextTime into _rssiInterval and returns whether saving
-        /// may go on. Rejected input restores TempInterval.
+        /// Parses TextTime into _rssiInterval and returns whether saving may go on. Rejected input
+        /// restores TempInterval.
         /// </summary>
-        private bool TextTime_TextChanged()
+        private bool TryParseInterval()
         {
             try
             {

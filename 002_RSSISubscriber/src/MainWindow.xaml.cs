@@ -32,7 +32,7 @@ namespace RSSI_Subscriber
 			public uint channelID { get; set; }
 			public uint ip { get; set; }
 			public uint deviceID { get; set; }       //ID
-			public byte soltID { get; set; }
+			public byte slotID { get; set; }
 			public ChannelType channelType { get; set; }
 			public bool isPlaySound { get; set; }
 
@@ -62,7 +62,7 @@ namespace RSSI_Subscriber
 		public static System.Timers.Timer LocalGPSTimer;
 
 		private bool _isUpdateData = false;
-        private sbyte gpsUnaviable = 86; //Value 'V' typically indicates that the GPS location is unavailable
+        private sbyte gpsUnavailable = 86; //Value 'V' typically indicates that the GPS location is unavailable
 
         private static string CALL_END="Call End";
 
@@ -256,7 +256,7 @@ namespace RSSI_Subscriber
                     channel.channelID = ccrep._channelID;
                     channel.deviceID = ccrep._deviceID;
                     channel.ip = ccrep._channelIP;
-                    channel.soltID = ccrep._soltID;
+                    channel.slotID = ccrep._soltID;
                     channel.isPlaySound = false;
                     channel.channelType = ccrep._channelType;
                     _channelList.Add(channel);
@@ -470,7 +470,7 @@ namespace RSSI_Subscriber
 							_historySource.RemoveAt(0);
 						}
 						  _historySource.Add(hisData);
-						  DataGridScollToEnd();
+						  DataGridScrollToEnd();
                         string dateTime = DateTime.Now.ToString("yyyyMMddHHmmss");
                         TBlockYear.Text = dateTime.Substring(0, 4);
 						TBlockMonth.Text=dateTime.Substring(4,2);
@@ -503,7 +503,7 @@ namespace RSSI_Subscriber
 
 		}
 
-        private void DataGridScollToEnd()
+        private void DataGridScrollToEnd()
         {
             if (_historySource.Count <= 0)
             {
@@ -543,7 +543,7 @@ namespace RSSI_Subscriber
                         // Status 86 is the 'V' flag, which marks the fix as unavailable. Lat and
                         // lng are cleared above first, so a missing fix blanks them. Speed, time
                         // and direction keep their last values.
-                        if (null != gpsData && gpsData._gpsData != null && gpsData._gpsData.status != gpsUnaviable && gpsData._gpsData.latitude != "" && gpsData._gpsData.longitude != "" )
+                        if (null != gpsData && gpsData._gpsData != null && gpsData._gpsData.status != gpsUnavailable && gpsData._gpsData.latitude != "" && gpsData._gpsData.longitude != "" )
 						{
 							_gpsSpeed = gpsData._gpsData.speed;
 
@@ -689,17 +689,17 @@ namespace RSSI_Subscriber
 				_isWriteHeader = File.Exists(FileDateName);
 				if (!File.Exists(FileDateName))
 				{
-					string fileName = "";
+					string directoryPath = "";
 					// The directory part is rebuilt by hand from the backslash-separated path, so
 					// the path must use '\'.
-					string[] temp = FileDateName.Split('\\');
-					for (int i = 0; i < temp.Length - 1; i++)
+					string[] segments = FileDateName.Split('\\');
+					for (int i = 0; i < segments.Length - 1; i++)
 					{
-						fileName += temp[i] + @"\";
+						directoryPath += segments[i] + @"\";
 					}
-					if (!Directory.Exists(fileName))
+					if (!Directory.Exists(directoryPath))
 					{
-						Directory.CreateDirectory(fileName);
+						Directory.CreateDirectory(directoryPath);
 					}
 
 					using (FileStream fs = new FileStream(FileDateName, FileMode.Create)) { fs.Close(); }

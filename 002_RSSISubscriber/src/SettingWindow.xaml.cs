@@ -52,7 +52,7 @@ namespace RSSI_Subscriber
         {
             // The RSSI interval is parsed and range-checked first. If that fails, nothing is
             // written and the window stays open.
-            if (TextTime_TextChanged() == true)
+            if (TryParseInterval())
             {
                 try
                 {
@@ -88,7 +88,7 @@ namespace RSSI_Subscriber
         /// This accepts 1 to 10000 seconds and stores the value in _rssiInterval. On bad or
         /// out-of-range input it warns and restores the text from TempInterval.
         /// </summary>
-        private bool TextTime_TextChanged()
+        private bool TryParseInterval()
         {
             try
             {
