@@ -60,10 +60,10 @@ namespace RSSI_Repeater
                     CommonTools.SetConfigValue("RSSI_Interval", _rssiInterval.ToString());
                     CommonTools.SetConfigValue("HistoryData_Path", TextPath.Text);
 
-                    MainWindow.RSSIInterval = _rssiInterval;
-                    // The interval is entered in seconds and scaled by 1000 here, e.g. 5 becomes
-                    // 5000.
-                    MainWindow.UserSettingTimer.Interval = MainWindow.RSSIInterval * 1000;
+                    // The interval is entered in seconds and kept in milliseconds, as at start,
+                    // e.g. 5 becomes 5000.
+                    MainWindow.RSSIInterval = _rssiInterval * 1000;
+                    MainWindow.UserSettingTimer.Interval = MainWindow.RSSIInterval;
                     MainWindow.FileName = TextPath.Text;
                     MainWindow.ChangeSaveFileName();
                     Close();

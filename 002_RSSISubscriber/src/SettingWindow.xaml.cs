@@ -62,14 +62,15 @@ namespace RSSI_Subscriber
                     CommonTools.SetConfigValue("RSSI_Interval", _rssiInterval.ToString());
                     CommonTools.SetConfigValue("GPS_Interval", _gpsInterval.ToString());
                     CommonTools.SetConfigValue("HistoryData_Path", TextPath.Text);
-                    MainWindow.RSSIInterval = _rssiInterval;
-                    MainWindow.GPSInterval = _gpsInterval;
+                    // The settings are in seconds and are kept in milliseconds, as at start. For
+                    // example, 30 s becomes 30000; the largest allowed value, 10000 s, becomes
+                    // 10,000,000.
+                    MainWindow.RSSIInterval = _rssiInterval * 1000;
+                    MainWindow.GPSInterval = _gpsInterval * 1000;
                     MainWindow.FileName = TextPath.Text;
                     MainWindow.ChangeSaveFileName();
-                    // The settings are in seconds and the timers take milliseconds. For example,
-                    // 30 s becomes 30000; the largest allowed value, 10000 s, becomes 10,000,000.
-                    MainWindow.UserSettingTimer.Interval = MainWindow.RSSIInterval * 1000;
-                    MainWindow.LocalGPSTimer.Interval = MainWindow.GPSInterval * 1000;
+                    MainWindow.UserSettingTimer.Interval = MainWindow.RSSIInterval;
+                    MainWindow.LocalGPSTimer.Interval = MainWindow.GPSInterval;
                     Close();
                 }
                 catch (Exception ex)
