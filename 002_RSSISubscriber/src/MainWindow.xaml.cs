@@ -535,7 +535,6 @@ namespace RSSI_Subscriber
 				{
 
 					case OptionCode.LP_STANDARD_LOCATION_IMMEDIATE_ANSWER:
-					if (eventData._opcode.ToString() == "LP_STANDARD_LOCATION_IMMEDIATE_ANSWER")
 					{
 						GPSDataReport gpsData = eventData._eventData as GPSDataReport;
 						_latString = "";
