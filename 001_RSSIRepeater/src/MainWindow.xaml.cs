@@ -37,7 +37,6 @@ namespace RSSI_Repeater
         private SolidColorBrush _startColorBrush = new SolidColorBrush(Color.FromArgb(0xFF, 0xA5, 0xC0, 0xEE));
         private SolidColorBrush _stopColorBrush = new SolidColorBrush(Color.FromArgb(0xFF, 0xC1, 0x6F, 0x6F));
 
-        private bool _isWriteHeader = false;
         private bool _isSaveError = false;
         private int _index = 0;
         private int _callId = 0;
@@ -574,8 +573,8 @@ namespace RSSI_Repeater
             try
             {
                 CheckFileName();
-                _isWriteHeader = File.Exists(FileDateName);
-                if (!File.Exists(FileDateName))
+                bool isNewFile = !File.Exists(FileDateName);
+                if (isNewFile)
                 {
                     String DirectoryPath = "";
                     // Rebuilds the folder path by joining every '\' segment except the last.
@@ -598,9 +597,8 @@ namespace RSSI_Repeater
                 {
                     // The header is written only into a file that this call created, so each
                     // day's file gets it once, also after a restart.
-                    if (!_isWriteHeader)
+                    if (isNewFile)
                     {
-                        _isWriteHeader = true;
                         sw.WriteLine("Index,Sender ID,Date Time,Level,dBm Value,Slot,Call Status");
                     }
                     sw.WriteLine(message);

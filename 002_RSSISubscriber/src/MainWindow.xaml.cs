@@ -53,7 +53,6 @@ namespace RSSI_Subscriber
 		private SolidColorBrush _startColorBrush=new SolidColorBrush(Color.FromArgb(255, 165, 192, 238));
 		private SolidColorBrush _stopColorBrush=new SolidColorBrush(Color.FromArgb(255, 193, 111, 111));
 		private string _senderId="";
-		private bool _isWriteHeader=false;
 		private bool _isSaveError=false;
 		SettingWindow _settingWindow = null;
 		private static string _fileName = "";
@@ -685,8 +684,8 @@ namespace RSSI_Subscriber
 			try
 			{
 				CheckFileName();
-				_isWriteHeader = File.Exists(FileDateName);
-				if (!File.Exists(FileDateName))
+				bool isNewFile = !File.Exists(FileDateName);
+				if (isNewFile)
 				{
 					string directoryPath = "";
 					// The directory part is rebuilt by hand from the backslash-separated path, so
@@ -707,9 +706,8 @@ namespace RSSI_Subscriber
 				{
 					// The header is written only into a file that this call created, so each
 					// day's file gets it once, also after a restart.
-					if (!_isWriteHeader)
+					if (isNewFile)
 					{
-						_isWriteHeader = true;
 						sw.WriteLine("Index,Sender ID,Date Time,Level,dBm Value,Latitude,Longtitude,Call Status,GPS Time,GPS Speed(knots),GPS Direction(degree)");
 					}
 					sw.WriteLine(message);
